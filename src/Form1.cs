@@ -135,6 +135,12 @@ public class Form1 : Form
 		_licenseManager.LoadLicense();
 		_licenseManager.UpdateStatusLabel();
 		_licenseManager.ShowPopupIfNeeded();
+		UpdatePayrollAccess();
+	}
+
+	private void UpdatePayrollAccess()
+	{
+		pnlPayroll.Enabled = _licenseManager.CurrentLicense == null || _licenseManager.IsLicenseValid;
 	}
 
 	private void BtnLicense_Click(object sender, EventArgs e)
@@ -143,6 +149,7 @@ public class Form1 : Form
 		if (licenseEntryForm.ShowDialog(this) == DialogResult.OK)
 		{
 			lblStatus.Visible = false;
+			UpdatePayrollAccess();
 		}
 	}
 

@@ -139,6 +139,7 @@ public class LicenseManager
 				CurrentLicense = null;
 				return;
 			}
+			ValidateLicense();
 			string input = JsonConvert.SerializeObject(CurrentLicense);
 			string text = ComputeHash(input);
 			string text2 = ReadRegistryValue("LicenseHash");
@@ -147,7 +148,6 @@ public class LicenseManager
 				IsLicenseValid = false;
 				Log("License/Registry mismatch detected.");
 			}
-			ValidateLicense();
 			UpdateStatusLabel();
 		}
 		catch

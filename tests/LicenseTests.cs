@@ -1,3 +1,4 @@
+using Microsoft.Win32;
 using System;
 using System.IO;
 using System.Linq;
@@ -42,5 +43,39 @@ public class LicenseTests
 	{
 		Assert.Null(new LicenseManager(null, null).DecodeLicenseString("not a license code"));
 		Assert.Throws<Exception>(() => LicenseGenerator.Generate(2));
+	}
+
+	private static LicenseManager InstallLicenseExpiringIn(int days)
+	{
+		LicenseManager licenseManager = new LicenseManager(null, null);
+		licenseManager.InstallLicense(new LicenseData
+		{
+			issued = DateTime.Now.AddMonths(-1),
+			expires = DateTime.Now.AddDays(days),
+			months = 1
+		});
+		licenseManager.LoadLicense();
+		return licenseManager;
+	}
+
+	[Fact]
+	public void ExpiredLicenseIsValidOnlyDuringGracePeriod()
+	{
+		LicenseManager licenseManager = InstallLicenseExpiringIn(-1);
+		Assert.True(licenseManager.IsLicenseValid);
+		Assert.True(licenseManager.IsExpired);
+		Assert.False(InstallLicenseExpiringIn(-5).IsLicenseValid);
+	}
+
+	[Fact]
+	public void LicenseWithoutRegistryHashIsNotValid()
+	{
+		LicenseManager licenseManager = InstallLicenseExpiringIn(30);
+		using (RegistryKey registryKey = Registry.CurrentUser.OpenSubKey("Software\\PrevailingWageApp\\License", true))
+		{
+			registryKey.DeleteValue("LicenseHash");
+		}
+		licenseManager.LoadLicense();
+		Assert.False(licenseManager.IsLicenseValid);
 	}
 }
