@@ -106,26 +106,8 @@ public class Form1 : Form
 			dgvWorkers.Columns.Add(header, header);
 		}
 		pnlPayroll.Controls.Add(dgvWorkers);
-		Button btnSaveTemplate = new Button();
-		btnSaveTemplate.Text = "Save Template";
-		btnSaveTemplate.Width = 150;
-		btnSaveTemplate.Height = 35;
-		btnSaveTemplate.Location = new Point(10, 505);
-		btnSaveTemplate.Click += delegate
-		{
-			ShowTemplateDialog(new SaveFileDialog(), SaveTemplate);
-		};
-		pnlPayroll.Controls.Add(btnSaveTemplate);
-		Button btnLoadTemplate = new Button();
-		btnLoadTemplate.Text = "Load Template";
-		btnLoadTemplate.Width = 150;
-		btnLoadTemplate.Height = 35;
-		btnLoadTemplate.Location = new Point(170, 505);
-		btnLoadTemplate.Click += delegate
-		{
-			ShowTemplateDialog(new OpenFileDialog(), LoadTemplate);
-		};
-		pnlPayroll.Controls.Add(btnLoadTemplate);
+		AddTemplateButton("Save Template", 10, () => new SaveFileDialog(), SaveTemplate);
+		AddTemplateButton("Load Template", 170, () => new OpenFileDialog(), LoadTemplate);
 		_licenseManager = new LicenseManager(this, lblStatus);
 		base.Load += Form1_Load;
 	}
@@ -169,16 +151,23 @@ public class Form1 : Form
 		return textBox;
 	}
 
-	private void ShowTemplateDialog(FileDialog fileDialog, Action<string> templateAction)
+	private void AddTemplateButton(string text, int x, Func<FileDialog> createDialog, Action<string> templateAction)
 	{
-		using (fileDialog)
+		Button button = new Button();
+		button.Text = text;
+		button.Width = 150;
+		button.Height = 35;
+		button.Location = new Point(x, 505);
+		button.Click += delegate
 		{
+			using FileDialog fileDialog = createDialog();
 			fileDialog.Filter = "Payroll Template (*.json)|*.json";
 			if (fileDialog.ShowDialog(this) == DialogResult.OK)
 			{
 				templateAction(fileDialog.FileName);
 			}
-		}
+		};
+		pnlPayroll.Controls.Add(button);
 	}
 
 	public void SaveTemplate(string path)
