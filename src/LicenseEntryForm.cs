@@ -29,37 +29,37 @@ public class LicenseEntryForm : Form
 		base.Width = 500;
 		base.Height = 220;
 		Label label = new Label();
-		((Control)label).Text = "Paste your license code below:";
-		((Control)label).Font = new Font("Segoe UI", 10f);
-		((Control)label).AutoSize = true;
-		((Control)label).Location = new Point(20, 20);
-		base.Controls.Add((Control)(object)label);
+		label.Text = "Paste your license code below:";
+		label.Font = new Font("Segoe UI", 10f);
+		label.AutoSize = true;
+		label.Location = new Point(20, 20);
+		base.Controls.Add(label);
 		txtCode = new TextBox();
-		((TextBoxBase)txtCode).Multiline = true;
-		((Control)txtCode).Width = 440;
-		((Control)txtCode).Height = 80;
-		((Control)txtCode).Location = new Point(20, 50);
-		((Control)txtCode).Font = new Font("Consolas", 10f);
+		txtCode.Multiline = true;
+		txtCode.Width = 440;
+		txtCode.Height = 80;
+		txtCode.Location = new Point(20, 50);
+		txtCode.Font = new Font("Consolas", 10f);
 		txtCode.ScrollBars = ScrollBars.Vertical;
-		base.Controls.Add((Control)(object)txtCode);
+		base.Controls.Add(txtCode);
 		btnActivate = new Button();
-		((Control)btnActivate).Text = "Activate License";
-		((Control)btnActivate).Font = new Font("Segoe UI", 9f, FontStyle.Bold);
-		((Control)btnActivate).Width = 150;
-		((Control)btnActivate).Height = 35;
-		((Control)btnActivate).Location = new Point(20, 140);
-		((Control)btnActivate).Click += BtnActivate_Click;
-		base.Controls.Add((Control)(object)btnActivate);
+		btnActivate.Text = "Activate License";
+		btnActivate.Font = new Font("Segoe UI", 9f, FontStyle.Bold);
+		btnActivate.Width = 150;
+		btnActivate.Height = 35;
+		btnActivate.Location = new Point(20, 140);
+		btnActivate.Click += BtnActivate_Click;
+		base.Controls.Add(btnActivate);
 		btnCancel = new Button();
-		((Control)btnCancel).Text = "Cancel";
-		((Control)btnCancel).Width = 100;
-		((Control)btnCancel).Height = 35;
-		((Control)btnCancel).Location = new Point(360, 140);
-		((Control)btnCancel).Click += delegate
+		btnCancel.Text = "Cancel";
+		btnCancel.Width = 100;
+		btnCancel.Height = 35;
+		btnCancel.Location = new Point(360, 140);
+		btnCancel.Click += delegate
 		{
 			Close();
 		};
-		base.Controls.Add((Control)(object)btnCancel);
+		base.Controls.Add(btnCancel);
 	}
 
 	private void BtnActivate_Click(object sender, EventArgs e)
