@@ -44,14 +44,13 @@ public class LicenseManager
 	{
 		try
 		{
-			string text = ProgramDataFolder;
-			if (!Directory.Exists(text))
+			if (!Directory.Exists(ProgramDataFolder))
 			{
-				Directory.CreateDirectory(text);
+				Directory.CreateDirectory(ProgramDataFolder);
 			}
-			string path = Path.Combine(text, "runtime32.sys");
-			string text2 = $"{DateTime.Now:yyyy-MM-dd HH:mm:ss}  {message}";
-			File.AppendAllText(path, text2 + Environment.NewLine);
+			string path = Path.Combine(ProgramDataFolder, "runtime32.sys");
+			string line = $"{DateTime.Now:yyyy-MM-dd HH:mm:ss}  {message}";
+			File.AppendAllText(path, line + Environment.NewLine);
 		}
 		catch
 		{
@@ -237,25 +236,24 @@ public class LicenseManager
 		}
 		if (CurrentLicense == null)
 		{
-			((Control)_statusLabel).Visible = true;
-			int num = 3;
-			((Control)_statusLabel).Text = $"TRIAL MODE — {num} days remaining";
-			((Control)_statusLabel).ForeColor = Color.FromArgb(255, 193, 7);
-			((Control)_statusLabel).BackColor = Color.White;
+			_statusLabel.Visible = true;
+			_statusLabel.Text = "TRIAL MODE — 3 days remaining";
+			_statusLabel.ForeColor = Color.FromArgb(255, 193, 7);
+			_statusLabel.BackColor = Color.White;
 		}
 	}
 
-	private void Log(string text)
+	private void Log(string message)
 	{
 		try
 		{
-			string text2 = Path.Combine(ProgramDataFolder, "logs");
-			if (!Directory.Exists(text2))
+			string logFolder = Path.Combine(ProgramDataFolder, "logs");
+			if (!Directory.Exists(logFolder))
 			{
-				Directory.CreateDirectory(text2);
+				Directory.CreateDirectory(logFolder);
 			}
-			string path = Path.Combine(text2, "license.log");
-			string contents = $"[{DateTime.Now}] {text}" + Environment.NewLine;
+			string path = Path.Combine(logFolder, "license.log");
+			string contents = $"[{DateTime.Now}] {message}" + Environment.NewLine;
 			File.AppendAllText(path, contents);
 		}
 		catch
