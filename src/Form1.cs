@@ -101,7 +101,7 @@ public class Form1 : Form
 		dgvWorkers.Location = new Point(10, 230);
 		dgvWorkers.Size = new Size(820, 260);
 		dgvWorkers.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
-		foreach (string header in new string[4] { "Name", "Work Classification", "Hours", "Rate of Pay" })
+		foreach (string header in new[] { "Name", "Work Classification", "Hours", "Rate of Pay" })
 		{
 			dgvWorkers.Columns.Add(header, header);
 		}
@@ -192,7 +192,7 @@ public class Form1 : Form
 		{
 			if (!row.IsNewRow)
 			{
-				payrollTemplate.Workers.Add(row.Cells.Cast<DataGridViewCell>().Select((DataGridViewCell cell) => cell.Value).ToList());
+				payrollTemplate.Workers.Add(row.Cells.Cast<DataGridViewCell>().Select(cell => cell.Value).ToList());
 			}
 		}
 		File.WriteAllText(path, JsonConvert.SerializeObject(payrollTemplate, Formatting.Indented));
